@@ -1,12 +1,9 @@
 using Kingdee.BOS;
-using Kingdee.BOS.App;
 using Kingdee.BOS.App.Data;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Report;
-using Kingdee.BOS.KDThread;
-using Kingdee.BOS.Log;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
 using NPOI.OpenXmlFormats.Dml;
@@ -17,8 +14,6 @@ using System.Data;
 using System.ComponentModel;
 using System.Linq;
 using Kingdee.BOS.Core;
-using Kingdee.BOS.Core.List.PlugIn;
-using Kingdee.BOS.Core.List.PlugIn.Args;
 
 namespace Pilot.Report.Exploitation.SaleOrderProgress
 {
