@@ -1,14 +1,21 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts.Report;
+using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.PlugIn;
 using Kingdee.BOS.Core.Report.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Util;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+using Pilot.Report.Exploitation.AccountsReceivable;
 using Pilot.Report.Exploitation.AccountsReceivableStatements;
 using Pilot.Report.Exploitation.AnnualSalesPaymentSum;
 using Pilot.Report.Exploitation.SaleOrderProgress;
@@ -23,6 +30,9 @@ namespace Pilot.Report.Example
     {
         public static void Main()
         {
+            // The application server's folder: the export reads its template and writes its file here.
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+
             // Job 6: the receivables filter form opens and its plug-in sets the status choice.
             var filterForm = new AccountsReceivableFiter { View = new DynamicFormView() };
             filterForm.AfterBindData(EventArgs.Empty);
@@ -75,6 +85,62 @@ namespace Pilot.Report.Example
                 rowPlugIn.OnFormatRowConditions(args);
                 Console.WriteLine("Sort " + sort + ": " + (args.FormatConditions.Count == 0 ? "no colour" : args.FormatConditions[0].BackColor));
             }
+
+            // Job 7: the detailed statement's form exports what the report showed to Excel.
+            File.Copy("statement-template2.xlsx", @"D:\KingdeeModel\对账单模板2.xlsx", true);
+            var exportContext = new Context();
+            var previousPeriod = new DynamicObject();
+            previousPeriod["FAmount"] = 12500.50m;
+            previousPeriod["FDate"] = new DateTime(2024, 5, 31);
+            exportContext.Tables["MBBA_t_Cust100006"] = new DynamicObjectCollection { previousPeriod };
+            var receivablesParams = new RptParams();
+            receivablesParams.FilterParameter.CustomFilter = receivablesFilter;
+            var export = new LiteVersionPlugIn2
+            {
+                View = new DynamicFormView(),
+                Context = exportContext,
+                SysReportModel = new SysReportModel
+                {
+                    ReportTitles = detailed.GetReportTitles(receivablesParams),
+                    DataSource = DetailedRows(detailed.GetReportHeaders(receivablesParams)),
+                },
+            };
+            export.BarItemClick(new BarItemClickEventArgs("Test_Button_1"));
+            Console.WriteLine("== Excel export, download URL: " + export.View.ShownForms[0].CustomComplexParams["url"]);
+            ISheet sheet;
+            using (var file = File.OpenRead(PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, "应收账款对账单【明细版】.xlsx")))
+            {
+                sheet = new XSSFWorkbook(file).GetSheetAt(0);
+            }
+            for (int r = 3; r <= sheet.LastRowNum; r++)
+            {
+                var texts = sheet.GetRow(r)?.Cells.Select(c => c.ToString()).Where(t => t != "").ToList();
+                if (texts != null && texts.Count > 0)
+                {
+                    Console.WriteLine("Row " + r + ": " + string.Join(" | ", texts));
+                }
+            }
+        }
+
+        // The detailed report's rows as SQL Server would return them for the example's filter.
+        static DataTable DetailedRows(ReportHeader header)
+        {
+            var table = new DataTable();
+            foreach (ListHeader column in header.GetChilds())
+            {
+                table.Columns.Add(column.Key, column.ColType == SqlStorageType.SqlDatetime ? typeof(DateTime)
+                    : column.ColType == SqlStorageType.SqlDecimal ? typeof(decimal)
+                    : column.ColType == SqlStorageType.SqlInt ? typeof(int) : typeof(string));
+            }
+            table.Rows.Add("1", new DateTime(2024, 3, 8), "HT-2024-031", "一期厂房", "KX-200", 2, 15000.00m, 30000.00m, 50000.00m, "2024-03-20", 3, 50000.00m,
+                null, 0, 0.00m, "2024-03-25", 30000.00m, "2024-04-10", 20000.00m, 30000.00m, 10000.00m, 20000.00m, "未完结", "");
+            table.Rows.Add("2", null, "", "", "KX-100", 1, 20000.00m, 20000.00m, null, null, null, null,
+                null, null, null, null, null, null, null, null, null, null, "", "");
+            table.Rows.Add("3", new DateTime(2024, 5, 12), "HT-2024-058", "二期仓库", "KX-300", 4, 2500.00m, 10000.00m, 10000.00m, "2024-05-30", 4, 10000.00m,
+                null, 0, 0.00m, "2024-06-02", 10000.00m, null, 0.00m, 10000.00m, 10000.00m, 0.00m, "未完结", "尾款待付");
+            table.Rows.Add("合计", null, "", "", "", 7, 37500.00m, 60000.00m, 60000.00m, null, 7, 60000.00m,
+                null, 0, 0.00m, null, 40000.00m, null, 20000.00m, 40000.00m, 20000.00m, 20000.00m, "", "");
+            return table;
         }
 
         static void RunReport(SysReportBaseService report, DynamicObject customFilter, string tableName)
