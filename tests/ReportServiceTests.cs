@@ -56,6 +56,15 @@ namespace Pilot.Report.Tests
             return string.Join("|", report.GetReportTitles(filter).Select(t => t.TitleKey + "=" + t.TitleValue));
         }
 
+        // The clauses that ReceivablesFilter(1001L, 2, 11L, 12L) asks of both receivables reports.
+        static void AssertReceivablesClauses(string sql)
+        {
+            Assert.Contains(" AND A.FCustId in (1001)", sql);
+            Assert.Contains(" AND A.F_projectname in (11,12)", sql);
+            Assert.Contains(" AND A.FAPPROVEDATE <= EOMONTH('2024-06-15')", sql);
+            Assert.Contains(" AND IsEnded = '未完结'", sql);
+        }
+
         [Fact]
         public void SimpleStatement_FilterGivesClientProjectMonthEndAndUnfinishedClauses()
         {
@@ -66,10 +75,7 @@ namespace Pilot.Report.Tests
 
             Assert.Equal("应收账款对账单【简易版】", report.ReportProperty.ReportName.ToString());
             Assert.Equal(14, report.GetReportHeaders(new RptParams()).GetChilds().Count);
-            Assert.Contains(" AND A.FCustId in (1001)", sql);
-            Assert.Contains(" AND A.F_projectname in (11,12)", sql);
-            Assert.Contains(" AND A.FAPPROVEDATE <= EOMONTH('2024-06-15')", sql);
-            Assert.Contains(" AND IsEnded = '未完结'", sql);
+            AssertReceivablesClauses(sql);
             Assert.Contains("'合计',null,'',''", sql);
             Assert.Contains("INTO TMP_REPORT", sql);
             Assert.Equal("FState=未完结订单|FClient=华东机电|FDate=2024-06-15|FProject=项目11,项目12", Titles(report, filter));
@@ -99,10 +105,7 @@ namespace Pilot.Report.Tests
             report.GetReportData("SELECT * FROM TMP_REPORT WHERE FIDENTITYID <= 50");
 
             Assert.Equal(24, report.GetReportHeaders(new RptParams()).GetChilds().Count);
-            Assert.Contains(" AND A.FCustId in (1001)", sql);
-            Assert.Contains(" AND A.F_projectname in (11,12)", sql);
-            Assert.Contains(" AND A.FAPPROVEDATE <= EOMONTH('2024-06-15')", sql);
-            Assert.Contains(" AND IsEnded = '未完结'", sql);
+            AssertReceivablesClauses(sql);
             string page = report.Context.ExecutedSql.Last().Sql;
             Assert.StartsWith("SELECT * FROM(SELECT * FROM TMP_REPORT WHERE FIDENTITYID <= 50UNION ALL", page.Trim());
             Assert.Contains("'','合计',null", page);
