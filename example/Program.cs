@@ -41,7 +41,7 @@ namespace Pilot.Report.Example
 
             // The user then picks a client, two projects and a date on the same form.
             receivablesFilter["FClient_Id"] = 1001L;
-            receivablesFilter["FClient"] = Item("ID", 1001L, "Name", "华东机电有限公司");
+            receivablesFilter["FClient"] = Item(1001L, "华东机电有限公司");
             receivablesFilter["FProject"] = new DynamicObjectCollection
             {
                 Entry("FProject", 11L, "一期厂房"),
@@ -168,18 +168,18 @@ namespace Pilot.Report.Example
             Console.WriteLine(header.Key + " (" + header.ColType + "): " + text + " -> " + args.FormateValue);
         }
 
-        static DynamicObject Item(string idKey, object id, string nameKey, string name)
+        static DynamicObject Item(object id, string name)
         {
             var item = new DynamicObject();
-            item[idKey] = id;
-            item[nameKey] = name;
+            item["ID"] = id;
+            item["Name"] = name;
             return item;
         }
 
         static DynamicObject Entry(string key, object id, string name)
         {
             var entry = new DynamicObject();
-            entry[key] = Item("ID", id, "Name", name);
+            entry[key] = Item(id, name);
             return entry;
         }
     }
