@@ -63,10 +63,8 @@ namespace Pilot.Report.Tests
             data["FDate"] = "2024-06-15";
             var report = new AccountsReceivableReport();
             string sql = ReportServiceTests.Build(report, data);
-            var filter = new RptParams();
-            filter.FilterParameter.CustomFilter = data;
 
-            Assert.Equal("全部订单", report.GetReportTitles(filter).Single(t => t.TitleKey == "FState").TitleValue);
+            Assert.StartsWith("FState=全部订单|", ReportServiceTests.Titles(report, data));
             Assert.DoesNotContain("IsEnded = '未完结'", sql);
             Assert.Contains(" AND A.FCustId in (1001)", sql);
         }

@@ -49,7 +49,7 @@ namespace Pilot.Report.Tests
             return Assert.Single(report.Context.ExecutedSql).Sql;
         }
 
-        static string Titles(SysReportBaseService report, DynamicObject customFilter)
+        internal static string Titles(SysReportBaseService report, DynamicObject customFilter)
         {
             var filter = new RptParams();
             filter.FilterParameter.CustomFilter = customFilter;
