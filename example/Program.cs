@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts.Report;
-using Kingdee.BOS.Core;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.List;
@@ -12,7 +11,6 @@ using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Core.Report.PlugIn;
 using Kingdee.BOS.Core.Report.PlugIn.Args;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Util;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Pilot.Report.Exploitation.AccountsReceivable;
@@ -106,9 +104,10 @@ namespace Pilot.Report.Example
                 },
             };
             export.BarItemClick(new BarItemClickEventArgs("Test_Button_1"));
-            Console.WriteLine("== Excel export, download URL: " + export.View.ShownForms[0].CustomComplexParams["url"]);
+            string url = (string)export.View.ShownForms[0].CustomComplexParams["url"];
+            Console.WriteLine("== Excel export, download URL: " + url);
             ISheet sheet;
-            using (var file = File.OpenRead(PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, "应收账款对账单【明细版】.xlsx")))
+            using (var file = File.OpenRead(url))
             {
                 sheet = new XSSFWorkbook(file).GetSheetAt(0);
             }

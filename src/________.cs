@@ -202,11 +202,11 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             Where W2.FSTABLENAME = 'T_SAL_ORDERENTRY' GROUP BY W2.FSBILLID) H2 --发货通知单表
             on A.FID = H2.FSBILLID
             LEFT JOIN
-            (SELECT W2.FSBILLID,STRING_AGG(CONVERT(nvarchar,W1.FDATE, 23), ',') as 'FDate',SUM(W1.FPriceUnitQty) as 'FRETNOTICEQTY',SUM(W1.FALLAMOUNT) as 'FBillAllAmount' FROM 
+            (SELECT W2.FID as 'FSBILLID',STRING_AGG(CONVERT(nvarchar,W1.FDATE, 23), ',') as 'FDate',SUM(W1.FPriceUnitQty) as 'FRETNOTICEQTY',SUM(W1.FALLAMOUNT) as 'FBillAllAmount' FROM 
             (Select q1.FDATE,q3.FSID,q2.FAllAmount,q2.FPriceUnitQty From T_SAL_RETURNNOTICE q1 JOIN T_SAL_RETURNNOTICEENTRY_F q2
             on q1.FID = q2.FID JOIN T_SAL_RETURNNOTICEENTRY_LK q3 on q2.FENTRYID = q3.FENTRYID
             Where q1.FDocumentStatus = 'C' AND q1.FCancelStatus = 'A' AND q3.FSTABLENAME = 'T_SAL_ORDERENTRY') W1
-            JOIN T_SAL_ORDERENTRY_LK W2 on W1.FSID = W2.FENTRYID GROUP BY W2.FSBILLID) H3 --退货订单表
+            JOIN T_SAL_ORDERENTRY W2 on W1.FSID = W2.FENTRYID GROUP BY W2.FID) H3 --退货订单表
             on A.FID = H3.FSBILLID
             LEFT JOIN
             (SELECT W2.FSBILLID,SUM(W1.FALLAMOUNTFOR) as 'FALLAMOUNTFOR',STRING_AGG(CONVERT(nvarchar,W1.FDATE,23),',') as 'FDate' FROM
@@ -231,9 +231,9 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             AND A.FDocumentStatus = 'C' AND A.FForbidStatus = 'A') G --物料表
             on G.FMATERIALID = B.FMaterialId
             LEFT JOIN 
-            (Select a1.FID,a1.F_CONTRACTNUMBER,STRING_AGG(CONVERT(nvarchar,a1.FDATE, 23), ',') as 'FDate',SUM(a2.FWRITTENOFFAMOUNTFOR) as 'FWRITTENOFFAMOUNTFOR'
+            (Select a1.F_CONTRACTNUMBER,STRING_AGG(CONVERT(nvarchar,a1.FDATE, 23), ',') as 'FDate',SUM(a2.FWRITTENOFFAMOUNTFOR) as 'FWRITTENOFFAMOUNTFOR'
             From T_AR_RECEIVEBILL a1 JOIN T_AR_RECEIVEBILLENTRY a2 on a1.FID = a2.FID
-            WHere a1.F_CONTRACTNUMBER!='' GROUP BY a1.FID,a1.F_CONTRACTNUMBER) E on E.F_CONTRACTNUMBER = A.F_CONTRACTNUMBER
+            WHere a1.F_CONTRACTNUMBER!='' GROUP BY a1.F_CONTRACTNUMBER) E on E.F_CONTRACTNUMBER = A.F_CONTRACTNUMBER
             Where A.FDocumentStatus = 'C' AND A.FBusinessType = 'NORMAL' AND A.FID in (Select * From #TABLEXYX)");
             long clientId;
             if (!string.IsNullOrEmpty(FClient_Id) && FClient_Id != "0" && long.TryParse(FClient_Id, out clientId))
@@ -247,7 +247,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             DateTime endDate;
             if (!string.IsNullOrEmpty(Date) && DateTime.TryParse(Date, out endDate))
             {
-                sql += string.Format(@" AND A.FAPPROVEDATE <= EOMONTH('{0}')", endDate.ToString("yyyy-MM-dd"));
+                sql += string.Format(@" AND A.FAPPROVEDATE < DATEADD(DAY, 1, EOMONTH('{0}'))", endDate.ToString("yyyy-MM-dd"));
             }
             sql += string.Format(@";");
 

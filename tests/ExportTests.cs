@@ -41,7 +41,7 @@ namespace Pilot.Report.Tests
 
             plugIn.BarItemClick(new BarItemClickEventArgs("Test_Button_1"));
 
-            using (var file = File.OpenRead(Path.Combine("TempFile", "应收账款对账单【明细版】.xlsx")))
+            using (var file = File.OpenRead((string)plugIn.View.ShownForms.Single().CustomComplexParams["url"]))
             {
                 return (new XSSFWorkbook(file), plugIn);
             }
@@ -63,8 +63,9 @@ namespace Pilot.Report.Tests
 
             var dialog = Assert.Single(plugIn.View.ShownForms);
             Assert.Equal("BOS_FileDownload", dialog.FormId);
-            Assert.Equal("TempFile/应收账款对账单【明细版】.xlsx", dialog.CustomComplexParams["url"]);
+            Assert.Matches("^TempFile/应收账款对账单【明细版】[0-9a-f]{32}[.]xlsx$", (string)dialog.CustomComplexParams["url"]);
             Assert.Equal("2024-06-15", ctx.ExecutedSql[0].Parameters.Single(p => p.Name == "@FDate").Value);
+            Assert.Contains("AND Year(FDATE) = Year(DATEADD(MONTH, -1, @FDate))", ctx.ExecutedSql[0].Sql);
             Assert.StartsWith("尊敬的 华东机电 客户您好", Text(sheet, 3, 0));
             Assert.Equal("贵公司截至 2024-06-15 共欠我公司货款金额为：12345.60元【等于已发货欠款总额】（大写：壹万贰仟叁佰肆拾伍元陆角整）", Text(sheet, 10, 0));
             Assert.Equal("其中上期（截止2024/5/31共欠我公司货款金额为：100000.05元（大写：壹拾万元零伍分）", Text(sheet, 11, 0));

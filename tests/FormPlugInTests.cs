@@ -31,6 +31,9 @@ namespace Pilot.Report.Tests
                 Assert.Equal("2024-05-31", format("DATE", "2024/5/31 0:00:00"));
                 Assert.Equal("1,234,567.50", format("OrderAmount", "1234567.5"));
                 Assert.Equal("1234567.5", format("PaymentAmount", "1234567.5"));
+                Assert.Equal("", format("DATE", ""));
+                Assert.Null(format("DATE", null));
+                Assert.Equal("", format("OrderAmount", ""));
             }
         }
 

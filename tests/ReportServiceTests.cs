@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Kingdee.BOS;
 using Kingdee.BOS.Contracts.Report;
 using Kingdee.BOS.Core.Report;
@@ -61,7 +62,9 @@ namespace Pilot.Report.Tests
         {
             Assert.Contains(" AND A.FCustId in (1001)", sql);
             Assert.Contains(" AND A.F_projectname in (11,12)", sql);
-            Assert.Contains(" AND A.FAPPROVEDATE <= EOMONTH('2024-06-15')", sql);
+            Assert.Contains(" AND A.FAPPROVEDATE < DATEADD(DAY, 1, EOMONTH('2024-06-15'))", sql);
+            // Written-off amounts: one row per contract, however many receipts carry its number.
+            Assert.Contains("GROUP BY a1.F_CONTRACTNUMBER)", sql);
             Assert.Contains(" AND IsEnded = '未完结'", sql);
         }
 
@@ -112,6 +115,8 @@ namespace Pilot.Report.Tests
             Assert.Contains("52 FID,", page);
             Assert.Contains("52 FIDENTITYID", page);
             Assert.Contains("(SELECT * FROM TMP_REPORT WHERE FIDENTITYID <= 50)", page);
+            // Returns are summed under the sales order they were noticed against.
+            Assert.Contains("JOIN T_SAL_ORDERENTRY W2 on W1.FSID = W2.FENTRYID GROUP BY W2.FID) H3", sql);
         }
 
         [Fact]
@@ -130,6 +135,14 @@ namespace Pilot.Report.Tests
             Assert.Contains(" AND A.FSaleOrgId in (101,102)", sql);
             Assert.Contains(" AND DATE >= @StartTime AND DATE <= @EndTime AND ContractNumber like '%' + @PaperContract + '%'", sql);
             Assert.Contains("'','合计：'", sql);
+            // One row per order: each joined source is summed per order, and each name table is read in one language.
+            foreach (string source in new[] { "E1", "E2", "E3", "E4", "E5", "E6" })
+            {
+                Assert.Matches(@"(?i)GROUP BY \w+\.FSBILLID\) " + source + @"\b", sql);
+            }
+            Assert.Equal(Regex.Matches(sql, @"_L\b").Count, Regex.Matches(sql, "(?i)FLocaleID = 2052").Count);
+            Assert.Contains("Where a1.FDocumentStatus = 'C' AND a5.FSTABLENAME = 'T_SAL_RETURNNOTICEENTRY'", sql);
+            Assert.Contains("(ContractPrice-CollectionAmount+RefundAmount) as'NotCollectedAmount'", sql);
             var parameters = report.Context.ExecutedSql.Single().Parameters;
             Assert.Equal(new[] { "@StartTime=2024-01-01", "@EndTime=2024-06-30", "@PaperContract=HT-07" },
                 parameters.Select(p => p.Name + "=" + p.Value));

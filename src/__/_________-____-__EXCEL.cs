@@ -35,10 +35,10 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 if (e.BarItemKey == "Test_Button_1")
                 {
                 //云星空AppServer服务器对路径是有映射关系的，无特殊需求不建议直接File.Create或File.Open，可使用以下方法 
-                string strLocation = "应收账款对账单【明细版】.xlsx";
+                string strLocation = "应收账款对账单【明细版】" + Guid.NewGuid().ToString("N") + ".xlsx";
                 // The workbook is written to this physical path, and the download dialog gets the
-                // server URL for the same file name from the next line. Every export reuses the
-                // one name, so each run overwrites the previous file.
+                // server URL for the same file name from the next line. Each export gets its own
+                // name, so two exports at the same time never share a file.
                 string outputFilePath = PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, Path.GetFileName(strLocation));
                 string filePath = PathUtils.GetServerPath(KeyConst.TEMPFILEPATH, Path.GetFileName(strLocation));//获取文件地址
                                                                                                             //前台写法
@@ -69,8 +69,8 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 DataRowCollection list = T.DataSource.Rows;
 
                 //获取截止到上月底未回款的款项
-                string S = @"/*dialect*/Select FAmount,FDate From MBBA_t_Cust100006 Where Month(FDATE) = Month(DATEADD(MONTH, -1, @FDate))";
-                // Only the month number of FDATE is compared with the month before the selected
+                string S = @"/*dialect*/Select FAmount,FDate From MBBA_t_Cust100006 Where Month(FDATE) = Month(DATEADD(MONTH, -1, @FDate)) AND Year(FDATE) = Year(DATEADD(MONTH, -1, @FDate))";
+                // The month and year of FDATE are compared with the month before the selected
                 // date. Only the first returned row is read below.
                 DynamicObjectCollection dys = DBUtils.ExecuteDynamicObject(this.Context, S, null, null, CommandType.Text, new SqlParam("@FDate", KDDbType.String, fDate));
                 

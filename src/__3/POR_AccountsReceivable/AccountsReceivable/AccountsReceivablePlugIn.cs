@@ -18,13 +18,13 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
         public override void FormatCellValue(FormatCellValueArgs args)
         {
             base.FormatCellValue(args);
-            if (args.Header.ColType == SqlStorageType.SqlDatetime)  // 表格样式【 无法更改， 需要ws.Column(12).Style.NumberFormat.Format = "yyyy-mm-dd;@"; 】
+            if (args.Header.ColType == SqlStorageType.SqlDatetime && !string.IsNullOrWhiteSpace(args.FormateValue))  // 表格样式【 无法更改， 需要ws.Column(12).Style.NumberFormat.Format = "yyyy-mm-dd;@"; 】
             {
                 DateTime Dno = Convert.ToDateTime(args.FormateValue);
                 string DateStr = Dno.ToString("yyyy-MM-dd");
                 args.FormateValue = DateStr;
             }
-            if (args.Header.ColType == SqlStorageType.SqlDecimal)
+            if (args.Header.ColType == SqlStorageType.SqlDecimal && !string.IsNullOrWhiteSpace(args.FormateValue))
             {
                 // Columns declared as SqlVarchar, such as PaymentAmount, skip this branch and are
                 // not reformatted.

@@ -166,8 +166,8 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             AND q1.FCancelStatus = 'A' AND q2.FSALEORDERNO != '' GROUP BY q2.FSALEORDERNO) H5 --收款单表
             on A.FBILLNO = H5.FSALEORDERNO
             LEFT JOIN 
-            (Select a1.FID,a1.F_CONTRACTNUMBER,SUM(a2.FWRITTENOFFAMOUNTFOR) as 'FWRITTENOFFAMOUNTFOR' From T_AR_RECEIVEBILL a1 JOIN T_AR_RECEIVEBILLENTRY a2 on a1.FID = a2.FID
-            WHere a1.F_CONTRACTNUMBER!='' GROUP BY a1.FID,a1.F_CONTRACTNUMBER) H6
+            (Select a1.F_CONTRACTNUMBER,SUM(a2.FWRITTENOFFAMOUNTFOR) as 'FWRITTENOFFAMOUNTFOR' From T_AR_RECEIVEBILL a1 JOIN T_AR_RECEIVEBILLENTRY a2 on a1.FID = a2.FID
+            WHere a1.F_CONTRACTNUMBER!='' GROUP BY a1.F_CONTRACTNUMBER) H6
             on H6.F_CONTRACTNUMBER = A.F_CONTRACTNUMBER
             Where A.FDocumentStatus = 'C' AND A.FBusinessType = 'NORMAL' AND A.FID in (Select * From #TABLEXYX)");
 
@@ -184,7 +184,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             DateTime filterDate;
             if (!string.IsNullOrEmpty(StrFDateObj) && DateTime.TryParse(StrFDateObj, out filterDate))
             {
-                fsql += string.Format(" AND A.FAPPROVEDATE <= EOMONTH('{0}')", filterDate.ToString("yyyy-MM-dd"));
+                fsql += string.Format(" AND A.FAPPROVEDATE < DATEADD(DAY, 1, EOMONTH('{0}'))", filterDate.ToString("yyyy-MM-dd"));
             }
 
             fsql += string.Format(";", ""); //上面 号1临时表插入查询条件语句

@@ -18,21 +18,20 @@ namespace Pilot.Report.Exploitation.AnnualSalesPaymentSum
     {
         #region 单元格表格格式化
         /// <summary>
-        /// Rewrites the display text of every date and decimal cell after the base formatting has
-        /// run. Other column types keep the base text.
+        /// Rewrites the display text of every date and decimal cell that has a value after the base
+        /// formatting has run. Empty cells and other column types keep the base text.
         /// </summary>
         public override void FormatCellValue(FormatCellValueArgs args)
         {
             base.FormatCellValue(args);
-            if (args.Header.ColType == SqlStorageType.SqlDatetime)  // 表格样式【 无法更改， 需要ws.Column(12).Style.NumberFormat.Format = "yyyy-mm-dd;@"; 】
+            if (args.Header.ColType == SqlStorageType.SqlDatetime && !string.IsNullOrWhiteSpace(args.FormateValue))  // 表格样式【 无法更改， 需要ws.Column(12).Style.NumberFormat.Format = "yyyy-mm-dd;@"; 】
             {
-                // Convert.ToDateTime throws if the cell text is not a date, so every SqlDatetime
-                // column must hold a value.
+                // The cell has text here, and it must be a date, or Convert.ToDateTime throws.
                 DateTime Dno = Convert.ToDateTime(args.FormateValue);
                 string DateStr = Dno.ToString("yyyy-MM-dd");
                 args.FormateValue = DateStr;
             }
-            if (args.Header.ColType == SqlStorageType.SqlDecimal)
+            if (args.Header.ColType == SqlStorageType.SqlDecimal && !string.IsNullOrWhiteSpace(args.FormateValue))
             {
                 // decimal.Parse uses the current culture, so the cell text must parse under that
                 // culture.
