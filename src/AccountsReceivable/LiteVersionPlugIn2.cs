@@ -35,26 +35,26 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 if (e.BarItemKey == "Test_Button_1")
                 {
                 //云星空AppServer服务器对路径是有映射关系的，无特殊需求不建议直接File.Create或File.Open，可使用以下方法 
-                string strLocation = "应收账款对账单【明细版】" + Guid.NewGuid().ToString("N") + ".xlsx";
+                string fileName = "应收账款对账单【明细版】" + Guid.NewGuid().ToString("N") + ".xlsx";
                 // The workbook is written to this physical path, and the download dialog gets the
                 // server URL for the same file name from the next line. Each export gets its own
                 // name, so two exports at the same time never share a file.
-                string outputFilePath = PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, Path.GetFileName(strLocation));
-                string filePath = PathUtils.GetServerPath(KeyConst.TEMPFILEPATH, Path.GetFileName(strLocation));//获取文件地址
+                string outputFilePath = PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, fileName);
+                string filePath = PathUtils.GetServerPath(KeyConst.TEMPFILEPATH, fileName);//获取文件地址
                                                                                                             //前台写法
 
                 DynamicFormShowParameter dyPara = new DynamicFormShowParameter();
-                    // The dialog only receives the URL here. The file behind it is produced later
-                    // in this same handler, when Main writes to outputFilePath.
+                    // The dialog only receives the URL here. The file behind it is produced later in
+                    // this same handler, when WriteStatementWorkbook writes to outputFilePath.
                     dyPara.FormId = "BOS_FileDownload";
                     dyPara.OpenStyle.ShowType = Kingdee.BOS.Core.DynamicForm.ShowType.Modal;
                     dyPara.CustomComplexParams.Add("url", filePath);
                     this.View.ShowForm(dyPara);
 
                 //获取查询参数
-                var T = this.SysReportModel;
+                var reportModel = this.SysReportModel;
                 //获取筛选面板数据
-                var titles = T.ReportTitles;
+                var titles = reportModel.ReportTitles;
                 //获取客户参数对象
                 string fClient = titles.FirstOrDefault(a => a.TitleKey == "FClient").TitleValue.ToString();
                 //获取日期参数对象
@@ -66,28 +66,28 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
 
 
                 //获取报表的数据源
-                DataRowCollection list = T.DataSource.Rows;
+                DataRowCollection list = reportModel.DataSource.Rows;
 
                 //获取截止到上月底未回款的款项
-                string S = @"/*dialect*/Select FAmount,FDate From MBBA_t_Cust100006 Where Month(FDATE) = Month(DATEADD(MONTH, -1, @FDate)) AND Year(FDATE) = Year(DATEADD(MONTH, -1, @FDate))";
+                string sql = @"/*dialect*/Select FAmount,FDate From MBBA_t_Cust100006 Where Month(FDATE) = Month(DATEADD(MONTH, -1, @FDate)) AND Year(FDATE) = Year(DATEADD(MONTH, -1, @FDate))";
                 // The month and year of FDATE are compared with the month before the selected
                 // date. Only the first returned row is read below.
-                DynamicObjectCollection dys = DBUtils.ExecuteDynamicObject(this.Context, S, null, null, CommandType.Text, new SqlParam("@FDate", KDDbType.String, fDate));
+                DynamicObjectCollection dys = DBUtils.ExecuteDynamicObject(this.Context, sql, null, null, CommandType.Text, new SqlParam("@FDate", KDDbType.String, fDate));
                 
-                int Num = 0;
+                int previousPeriodFlag = 0;
                 decimal fAmount = 0;
                 string fDate2 = "";
-                // Num works as a flag. It is 1 when a previous-period row exists, and that is what
-                // decides whether the "上期" sentence is written in Main.
+                // previousPeriodFlag is 1 when a previous-period row exists, and that is what decides
+                // whether the "上期" sentence is written in WriteStatementWorkbook.
                 if (dys.Count() > 0)
                 {
-                    Num = 1;
+                    previousPeriodFlag = 1;
                     fAmount = Math.Round(Convert.ToDecimal(dys[0]["FAmount"]),2);
                     // This keeps the text before the first space, which is the date part of a
                     // value like "2024/5/31 0:00:00".
                     fDate2 = dys[0]["FDate"].ToString().Split(' ')[0];
                 }
-                Main(outputFilePath, fClient, fDate, fProject, list, Num, fAmount, fDate2,this.Context);
+                WriteStatementWorkbook(outputFilePath, fClient, fDate, fProject, list, previousPeriodFlag, fAmount, fDate2,this.Context);
             }
 
         }
@@ -98,7 +98,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
             /// report row and a seven-row footer. The footer is copied from the second sheet. The
             /// workbook is then saved to outputFilePath.
             /// </summary>
-            static void Main(string outputFilePath, string fClient, string fDate, string fProject, DataRowCollection list, int Num, decimal fAmount, string fDate2,Context Context)
+            static void WriteStatementWorkbook(string outputFilePath, string fClient, string fDate, string fProject, DataRowCollection list, int previousPeriodFlag, decimal fAmount, string fDate2,Context Context)
             {
             // 模板文件路径
             string templatePath = "D:\\KingdeeModel\\对账单模板2.xlsx";
@@ -190,19 +190,19 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
 
             var par3 = row6.GetCell(8);
             par3.SetCellValue("");
-            string chinessNumbers1 = ToChineseNumber(fAmount1, Context);
+            string debtInWords = ToChineseNumber(fAmount1, Context);
             var par4 = sheet.GetRow(10).GetCell(0);
             // The amount prints through decimal.ToString, so the trailing zeros of the rounded
             // value stay, for example 1234.50.
-            par4.SetCellValue("贵公司截至 " + fDate + " 共欠我公司货款金额为：" + fAmount1 + "元【等于已发货欠款总额】" + "（大写：" + chinessNumbers1 + "）");
+            par4.SetCellValue("贵公司截至 " + fDate + " 共欠我公司货款金额为：" + fAmount1 + "元【等于已发货欠款总额】" + "（大写：" + debtInWords + "）");
 
             // This runs even when there is no previous-period row. In that case fAmount is 0, and
             // the words are fetched but not used.
-            string chinessNumbers = ToChineseNumber(fAmount, Context); 
+            string previousAmountInWords = ToChineseNumber(fAmount, Context); 
             var par5 = row11.GetCell(0);
-            if (Num > 0)
+            if (previousPeriodFlag > 0)
             {
-                par5.SetCellValue("其中上期（截止" + fDate2 + "共欠我公司货款金额为：" + fAmount + "元（大写：" + chinessNumbers + "）");
+                par5.SetCellValue("其中上期（截止" + fDate2 + "共欠我公司货款金额为：" + fAmount + "元（大写：" + previousAmountInWords + "）");
             }
             else
             {
@@ -678,8 +678,8 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
         /// </summary>
         public static string ToChineseNumber(decimal number, Context Context)
         {
-            string S = string.Format(@"/*dialect*/Select top 1 dbo.ConvertAmountToChineseWords({0}) as 'PriceText' From T_SAL_ORDER", number);
-            DynamicObjectCollection dys = DBUtils.ExecuteDynamicObject(Context, S);
+            string sql = string.Format(@"/*dialect*/Select top 1 dbo.ConvertAmountToChineseWords({0}) as 'PriceText' From T_SAL_ORDER", number);
+            DynamicObjectCollection dys = DBUtils.ExecuteDynamicObject(Context, sql);
 
             return dys[0]["PriceText"].ToString();
         }
