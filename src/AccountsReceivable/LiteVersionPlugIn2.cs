@@ -209,8 +209,6 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 par5.SetCellValue("");
             }
 
-
-            style8.SetFont(boldFont2);
             // index starts one past the first data row and grows once per row, so after the loop
             // it equals 14 + list.Count. With 3 rows the data fills rows 13–15, row 16 stays
             // empty, and the footer starts at row 17.
@@ -236,7 +234,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
 
                 //日期
                 var cell2 = row.CreateCell(1);
-                cell2.SetCellValue(fDate1 == null ? "" : fDate1);
+                cell2.SetCellValue(fDate1);
                 cell2.CellStyle = style3;
 
                 //合同号
@@ -269,7 +267,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
 
                     // Values are written as text, not numbers, so spreadsheet formulas will not
                     // sum these cells.
-                    cell6.SetCellValue(value == null ? "" : value.ToString());
+                    cell6.SetCellValue(value.ToString());
                     cell6.CellStyle = style2;
                 }
                 //含税单价
@@ -280,7 +278,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["FTaxPrice"]), 2);
 
-                    cell7.SetCellValue(value == null ? "" : value.ToString());
+                    cell7.SetCellValue(value.ToString());
                     cell7.CellStyle = style2;
                 }
 
@@ -292,7 +290,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["FAllAmount"]), 2);
 
-                    cell8.SetCellValue(value == null ? "" : value.ToString());
+                    cell8.SetCellValue(value.ToString());
                     cell8.CellStyle = style2;
                 }
 
@@ -304,7 +302,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["OrderAmount"]), 2);
 
-                    cell9.SetCellValue(value == null ? "" : value.ToString());
+                    cell9.SetCellValue(value.ToString());
                     cell9.CellStyle = style2;
                 }
 
@@ -322,7 +320,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     int value = Convert.ToInt32(list[i]["ShipmentsNum"]);
 
-                    cell12.SetCellValue(value == null ? "" : value.ToString());
+                    cell12.SetCellValue(value.ToString());
                     cell12.CellStyle = style2;
                 }
 
@@ -334,7 +332,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["ShipmentsAmount"]), 2);
 
-                    cell13.SetCellValue(value == null ? "" : value.ToString());
+                    cell13.SetCellValue(value.ToString());
                     cell13.CellStyle = style2;
                 }
 
@@ -351,7 +349,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     int value = Convert.ToInt32(list[i]["ReturnNum"]);
 
-                    cell15.SetCellValue(value == null ? "" : value.ToString());
+                    cell15.SetCellValue(value.ToString());
                     cell15.CellStyle = style2;
                 }
 
@@ -363,7 +361,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["ReturnAmount"]), 2);
 
-                    cell16.SetCellValue(value == null ? "" : value.ToString());
+                    cell16.SetCellValue(value.ToString());
                     cell16.CellStyle = style2;
                 }
 
@@ -380,7 +378,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["BillingAmount"]), 2);
 
-                    cell18.SetCellValue(value == null ? "" : value.ToString());
+                    cell18.SetCellValue(value.ToString());
                     cell18.CellStyle = style2;
                 }
 
@@ -397,7 +395,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["PaymentAmount"]), 2);
 
-                    cell20.SetCellValue(value == null ? "" : value.ToString());
+                    cell20.SetCellValue(value.ToString());
                     cell20.CellStyle = style2;
                 }
                 //已发货欠款
@@ -408,7 +406,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["ShippedDebt"]), 2);
 
-                    cell21.SetCellValue(value == null ? "" : value.ToString());
+                    cell21.SetCellValue(value.ToString());
                     cell21.CellStyle = style2;
                 }
                 //开票欠款
@@ -419,7 +417,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
                 {
                     decimal value = Math.Round(Convert.ToDecimal(list[i]["InvoicedDebt"]), 2);
 
-                    cell22.SetCellValue(value == null ? "" : value.ToString());
+                    cell22.SetCellValue(value.ToString());
                     cell22.CellStyle = style2;
                 }
                 //结项
@@ -481,10 +479,9 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
             var par11 = row16.GetCell(6);
             var par12 = row17.GetCell(6);
 
-            // decimal can never be null, so the string form is always written.
-            par10.SetCellValue(fAmount1 == null ? "" : fAmount1.ToString());
-            par11.SetCellValue(fAmount2 == null ? "" : fAmount2.ToString());
-            par12.SetCellValue(fAmount3 == null ? "" : fAmount3.ToString());
+            par10.SetCellValue(fAmount1.ToString());
+            par11.SetCellValue(fAmount2.ToString());
+            par12.SetCellValue(fAmount3.ToString());
 
             //对账单页签到首先插入7行，然后把插入的行进行赋值
             IRow mSrcRow1 = sheet1.GetRow(15);
@@ -636,21 +633,9 @@ namespace Pilot.Report.Exploitation.AccountsReceivable
             //合并单元格,第一个4-5  第二个7-9  第三个0-3
             for (int i = 0; i < 7; i++)
             {
-                int index1 = index + i;
-                int rowIndex = index + i;
-                int columnIndex1 = 4;
-                int columnIndex2 = 7;
-                int columnIndex3 = 0;
-                int columnIndex4 = 5;
-                int columnIndex5 = 9;
-                int columnIndex6 = 3;
-
-                var range1 = new NPOI.SS.Util.CellRangeAddress(index1, rowIndex, columnIndex1, columnIndex4);
-                var range2 = new NPOI.SS.Util.CellRangeAddress(index1, rowIndex, columnIndex2, columnIndex5);
-                var range3 = new NPOI.SS.Util.CellRangeAddress(index1, rowIndex, columnIndex3, columnIndex6);
-                sheet.AddMergedRegion(range1);
-                sheet.AddMergedRegion(range2);
-                sheet.AddMergedRegion(range3);
+                sheet.AddMergedRegion(new NPOI.SS.Util.CellRangeAddress(index + i, index + i, 4, 5));
+                sheet.AddMergedRegion(new NPOI.SS.Util.CellRangeAddress(index + i, index + i, 7, 9));
+                sheet.AddMergedRegion(new NPOI.SS.Util.CellRangeAddress(index + i, index + i, 0, 3));
             }
 
 
