@@ -26,19 +26,18 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             this.ReportProperty.IsUIDesignerColumns = false;
             this.ReportProperty.ReportType = ReportType.REPORT_NORMAL;         // ReportType.REPORT_NORMAL 普通报表；  ReportType.REPORT_INTELLIGENT 分析报表
             this.IsCreateTempTableByPlugin = true;                             // 插件中创建临时表
-            IsCreateTempTableByPlugin = true;                                  // 自设sql取数，或报表报错，字段不owed 时设置为true
             this.ReportProperty.IsGroupSummary = true;                        // 设置汇总栏位
             this.ReportProperty.SimpleAllCols = false;                        // 是否简化显示所有列
             this.ReportProperty.PrimaryKeyFieldName = "FID";                 // 设置主键（表格各行都有的一个字段）
             this.ReportProperty.IsDefaultOnlyDspSumAndDetailData = true;
             var decimalControlFieldList = new List<DecimalControlField>
             {
-                new DecimalControlField(("FDECIMALS"), ("OrigInvoiceAmount")),
-				new DecimalControlField(("FDECIMALS"), ("ExchangeRate")),
-				new DecimalControlField(("FDECIMALS"), ("InvoiceAmountTHB")),
-				new DecimalControlField(("FDECIMALS"), ("MonthEndExRate")),
-				new DecimalControlField(("FDECIMALS"), ("RevaluationAountInTHB")),
-				new DecimalControlField(("FDECIMALS"), ("UnrealizedGainLoss")),
+                new DecimalControlField("FDECIMALS", "OrigInvoiceAmount"),
+				new DecimalControlField("FDECIMALS", "ExchangeRate"),
+				new DecimalControlField("FDECIMALS", "InvoiceAmountTHB"),
+				new DecimalControlField("FDECIMALS", "MonthEndExRate"),
+				new DecimalControlField("FDECIMALS", "RevaluationAountInTHB"),
+				new DecimalControlField("FDECIMALS", "UnrealizedGainLoss"),
             };
             this.ReportProperty.DecimalControlFieldList = decimalControlFieldList;             // 设置报表中保留控制的精度
         }
@@ -86,7 +85,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
 
             base.BuilderReportSqlAndTempTable(filter, tableName);                      // 信息表 写入报表【对应临时表  tableName,  描述 该报表的数据模型列属性， 必填，否则报错】
 
-            string fsql = string.Format(
+            string fsql =
                 @"/*dialect*/
             Select * INTO #TABLEXYX From 
             (Select A.FID From View_Table_Temp2 A JOIN View_Table_Temp3 B 
@@ -169,7 +168,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             (Select a1.F_CONTRACTNUMBER,SUM(a2.FWRITTENOFFAMOUNTFOR) as 'FWRITTENOFFAMOUNTFOR' From T_AR_RECEIVEBILL a1 JOIN T_AR_RECEIVEBILLENTRY a2 on a1.FID = a2.FID
             WHere a1.F_CONTRACTNUMBER!='' GROUP BY a1.F_CONTRACTNUMBER) H6
             on H6.F_CONTRACTNUMBER = A.F_CONTRACTNUMBER
-            Where A.FDocumentStatus = 'C' AND A.FBusinessType = 'NORMAL' AND A.FID in (Select * From #TABLEXYX)");
+            Where A.FDocumentStatus = 'C' AND A.FBusinessType = 'NORMAL' AND A.FID in (Select * From #TABLEXYX)";
 
             // 根据筛选条件设置需要拼接查询语句
             long clientId;
@@ -187,20 +186,20 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
                 fsql += string.Format(" AND A.FAPPROVEDATE < DATEADD(DAY, 1, EOMONTH('{0}'))", filterDate.ToString("yyyy-MM-dd"));
             }
 
-            fsql += string.Format(";", ""); //上面 号1临时表插入查询条件语句
+            fsql += ";"; //上面 号1临时表插入查询条件语句
 
-            fsql += string.Format(
+            fsql +=
             @"/*dialect*/
             Select * INTO #TEMPTABLE2 From #TEMPTABLE1
-            Where 1=1");
+            Where 1=1";
             if (!string.IsNullOrEmpty(strF_ALL_GROUP) && strF_ALL_GROUP == "2")
             {
-                fsql += string.Format(" AND IsEnded = '未完结'");
+                fsql += " AND IsEnded = '未完结'";
             }
-            fsql += string.Format(";", ""); //上面 号1临时表插入查询条件语句
+            fsql += ";"; //上面 号1临时表插入查询条件语句
 
             // 添加合计行
-            fsql += string.Format(
+            fsql +=
             @"/*dialect*/
             Select * INTO #TEMPTABLE3 From
             #TEMPTABLE2
@@ -216,7 +215,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             SUM(InvoicedDebt),
             SUM(OwedTickets),
             '',''
-            From #TEMPTABLE2");
+            From #TEMPTABLE2";
             // 调整最后的插入顺序：按照插件页面字段排序查询[ROW_NUMBER()], *（查询所有）
             fsql += string.Format(
                 @"/*dialect*/
@@ -226,7 +225,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             ROW_NUMBER() OVER (ORDER BY Date DESC) AS FIDENTITYID 
             INTO {0}
             From 
-            #TEMPTABLE3", tableName); ;//tableName：根据插件页面字段进行插入
+            #TEMPTABLE3", tableName);//tableName：根据插件页面字段进行插入
             DBUtils.Execute(this.Context, fsql);             // 执行动态sql   sql写入临时表[tableName]
         }
         #endregion
