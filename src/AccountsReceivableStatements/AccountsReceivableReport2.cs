@@ -24,7 +24,6 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             this.ReportProperty.IsUIDesignerColumns = false;
             this.ReportProperty.ReportType = ReportType.REPORT_NORMAL;
             this.IsCreateTempTableByPlugin = true;
-            base.IsCreateTempTableByPlugin = true;
             // 设置报表是否启用合计功能
             this.ReportProperty.IsGroupSummary = true;
             //设置报表是否简单列表
@@ -104,7 +103,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             string in_projectString = project_Id_list == null ? "" : string.Join(",", project_Id_list);
             base.BuilderReportSqlAndTempTable(filter, tableName);
 
-            string sql = string.Format(
+            string sql =
             @"/*dialect*/
             Select * INTO #TABLEXYX From 
             (Select A.FID From View_Table_Temp2 A JOIN View_Table_Temp3 B 
@@ -234,7 +233,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             (Select a1.F_CONTRACTNUMBER,STRING_AGG(CONVERT(nvarchar,a1.FDATE, 23), ',') as 'FDate',SUM(a2.FWRITTENOFFAMOUNTFOR) as 'FWRITTENOFFAMOUNTFOR'
             From T_AR_RECEIVEBILL a1 JOIN T_AR_RECEIVEBILLENTRY a2 on a1.FID = a2.FID
             WHere a1.F_CONTRACTNUMBER!='' GROUP BY a1.F_CONTRACTNUMBER) E on E.F_CONTRACTNUMBER = A.F_CONTRACTNUMBER
-            Where A.FDocumentStatus = 'C' AND A.FBusinessType = 'NORMAL' AND A.FID in (Select * From #TABLEXYX)");
+            Where A.FDocumentStatus = 'C' AND A.FBusinessType = 'NORMAL' AND A.FID in (Select * From #TABLEXYX)";
             long clientId;
             if (!string.IsNullOrEmpty(FClient_Id) && FClient_Id != "0" && long.TryParse(FClient_Id, out clientId))
             {
@@ -249,17 +248,17 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             {
                 sql += string.Format(@" AND A.FAPPROVEDATE < DATEADD(DAY, 1, EOMONTH('{0}'))", endDate.ToString("yyyy-MM-dd"));
             }
-            sql += string.Format(@";");
+            sql += ";";
 
-            sql += string.Format(
+            sql +=
             @"/*dialect*/
             Select * INTO #TEMPTABLE2 From #TEMPTABLE1
-            Where 1=1");
+            Where 1=1";
             if (!string.IsNullOrEmpty(All_Group) && All_Group == "2")
             {
-                sql += string.Format(@" AND IsEnded = '未完结'");
+                sql += " AND IsEnded = '未完结'";
             }
-            sql += string.Format(@";");
+            sql += ";";
 
             sql += string.Format(
             @"/*dialect*/
@@ -310,7 +309,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
         protected override DataTable GetListData(string sSQL)
         {
             // 最后一个字段索引
-            string FLastField = sSQL.Trim().Split(' ').ToList().Last();
+            string FLastField = sSQL.Trim().Split(' ').Last();
             int Fid_Index = int.Parse(FLastField);
             string sql =
             @"
@@ -335,14 +334,14 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             SUM(InvoicedDebt),
             SUM(OwedTickets),
             '','',
-            {2} FID,
-            {2} FIDENTITYID
+            {1} FID,
+            {1} FIDENTITYID
             FROM
             ({0}) 
             temp2
             ) temp
             ";
-            sSQL = string.Format(sql, sSQL, Fid_Index + 1, Fid_Index + 2, (Fid_Index + 1024));
+            sSQL = string.Format(sql, sSQL, Fid_Index + 2);
             return base.GetListData(sSQL);
         }
     }
