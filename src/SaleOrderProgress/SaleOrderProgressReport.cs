@@ -6,8 +6,6 @@ using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.Report;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Util;
-using NPOI.OpenXmlFormats.Dml;
-using NPOI.SS.Formula.Functions;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -28,7 +26,6 @@ namespace Pilot.Report.Exploitation.SaleOrderProgress
             this.ReportProperty.IsUIDesignerColumns = false; //为true时会读取报表设计器中显示列
             this.ReportProperty.ReportType = ReportType.REPORTTYPE_NORMAL;   //报表类型，普通and树形
             this.IsCreateTempTableByPlugin = true;  //是否通过插件创建临时表
-            IsCreateTempTableByPlugin = true;  //开启自定义SQL报表，例如sql CREATE TABLE ##CustomDataArray
             this.ReportProperty.IsGroupSummary = true; //是否分组汇总
             this.ReportProperty.SimpleAllCols = false; //为true时不会自动处理FID
             this.ReportProperty.PrimaryKeyFieldName = "FID";
@@ -105,9 +102,9 @@ namespace Pilot.Report.Exploitation.SaleOrderProgress
             string StartTime = CustomFilter["FDate"]?.ToString();
             string EndTime = CustomFilter["FEndDate"]?.ToString();
             string PaperContractNumber = CustomFilter["FPaperContract"]?.ToString();
-            var array = CustomFilter["FZuZhi"] as DynamicObjectCollection;
-            List<string> OrganizationInformation = array?.Select(n => (n["FZuZhi"] as DynamicObject)["ID"].ToString()).ToList();
-            string InsertSQL = OrganizationInformation == null ? "" : string.Join(",", OrganizationInformation);
+            var organizationRows = CustomFilter["FZuZhi"] as DynamicObjectCollection;
+            List<string> OrganizationInformation = organizationRows?.Select(n => (n["FZuZhi"] as DynamicObject)["ID"].ToString()).ToList();
+            string OrganizationIds = OrganizationInformation == null ? "" : string.Join(",", OrganizationInformation);
             base.BuilderReportSqlAndTempTable(filter, tableName);
 
             string sql = $@"/*dialect*/
@@ -244,14 +241,14 @@ namespace Pilot.Report.Exploitation.SaleOrderProgress
             Where A.FDocumentStatus = 'C'";
 
 
-            if (!string.IsNullOrEmpty(InsertSQL))
+            if (!string.IsNullOrEmpty(OrganizationIds))
             {
-                sql += $" AND A.FSaleOrgId in ({InsertSQL})";
+                sql += $" AND A.FSaleOrgId in ({OrganizationIds})";
             }
 
             List<SqlParam> paramList = new List<SqlParam>();
-            sql += $@";";
-            sql += $@"/*dialect*/Select *,(ContractPrice-CollectionAmount+RefundAmount) as'NotCollectedAmount' INTO #TEMPTABLE2 From #TEMPTABLE1 Where 1=1";
+            sql += ";";
+            sql += @"/*dialect*/Select *,(ContractPrice-CollectionAmount+RefundAmount) as'NotCollectedAmount' INTO #TEMPTABLE2 From #TEMPTABLE1 Where 1=1";
             if (!string.IsNullOrEmpty(StartTime))
             {
                 sql += " AND DATE >= @StartTime";
@@ -268,7 +265,7 @@ namespace Pilot.Report.Exploitation.SaleOrderProgress
                 paramList.Add(new SqlParam("@PaperContract", KDDbType.String, PaperContractNumber));
             }
 
-            sql += $@"/*dialect*/
+            sql += @"/*dialect*/
             Select * INTO #TEMPTABLE3 From #TEMPTABLE2 UNION ALL Select
             '','合计：','','','',SUM(ContractPrice),'','',SUM(CollectionAmount),'','',
             SUM(RefundAmount),'','',SUM(ShipmentsNum),SUM(ShipmentsAmount),'','',
@@ -277,7 +274,7 @@ namespace Pilot.Report.Exploitation.SaleOrderProgress
             SUM(BillingAmount),SUM(NotCollectedAmount) FROM #TEMPTABLE2";
 
 
-            sql += $@";";
+            sql += ";";
             sql += $@"/*dialect*/
             Select
             *,
@@ -286,7 +283,7 @@ namespace Pilot.Report.Exploitation.SaleOrderProgress
             INTO {tableName}
             From 
             #TEMPTABLE3";
-            Kingdee.BOS.App.Data.DBUtils.Execute(this.Context, sql, paramList);
+            DBUtils.Execute(this.Context, sql, paramList);
         }
 
 
@@ -305,8 +302,8 @@ namespace Pilot.Report.Exploitation.SaleOrderProgress
                 string StartTime = CustomFilter["FDate"]?.ToString();
                 string EndTime = CustomFilter["FEndDate"]?.ToString();
                 string PaperContractNumber = CustomFilter["FPaperContract"]?.ToString();
-                var array = CustomFilter["FZuZhi"] as DynamicObjectCollection;
-                List<string> OrganizationInformation = array?.Select(n => (n["FZuZhi"] as DynamicObject)["Name"].ToString()).ToList();
+                var organizationRows = CustomFilter["FZuZhi"] as DynamicObjectCollection;
+                List<string> OrganizationInformation = organizationRows?.Select(n => (n["FZuZhi"] as DynamicObject)["Name"].ToString()).ToList();
                 titles.AddTitle("FPaperContract", PaperContractNumber == null ? "" : PaperContractNumber);
                 titles.AddTitle("FDate", StartTime == null ? "" : Convert.ToDateTime(StartTime).ToString("yyyy-MM-dd"));
                 titles.AddTitle("FEndDate", EndTime == null ? "" : Convert.ToDateTime(EndTime).ToString("yyyy-MM-dd"));
