@@ -20,17 +20,17 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
             base.FormatCellValue(args);
             if (args.Header.ColType == SqlStorageType.SqlDatetime && !string.IsNullOrWhiteSpace(args.FormateValue))  // 表格样式【 无法更改， 需要ws.Column(12).Style.NumberFormat.Format = "yyyy-mm-dd;@"; 】
             {
-                DateTime Dno = Convert.ToDateTime(args.FormateValue);
-                string DateStr = Dno.ToString("yyyy-MM-dd");
-                args.FormateValue = DateStr;
+                DateTime date = Convert.ToDateTime(args.FormateValue);
+                string dateText = date.ToString("yyyy-MM-dd");
+                args.FormateValue = dateText;
             }
             if (args.Header.ColType == SqlStorageType.SqlDecimal && !string.IsNullOrWhiteSpace(args.FormateValue))
             {
                 // Columns declared as SqlVarchar, such as PaymentAmount, skip this branch and are
                 // not reformatted.
-                decimal Dno = decimal.Parse(args.FormateValue);
-                string DateStr = Dno.ToString("N");
-                args.FormateValue = DateStr;
+                decimal amount = decimal.Parse(args.FormateValue);
+                string amountText = amount.ToString("N");
+                args.FormateValue = amountText;
             }
         }
         #endregion

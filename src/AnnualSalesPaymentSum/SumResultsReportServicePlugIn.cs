@@ -27,18 +27,18 @@ namespace Pilot.Report.Exploitation.AnnualSalesPaymentSum
             if (args.Header.ColType == SqlStorageType.SqlDatetime && !string.IsNullOrWhiteSpace(args.FormateValue))  // 表格样式【 无法更改， 需要ws.Column(12).Style.NumberFormat.Format = "yyyy-mm-dd;@"; 】
             {
                 // The cell has text here, and it must be a date, or Convert.ToDateTime throws.
-                DateTime Dno = Convert.ToDateTime(args.FormateValue);
-                string DateStr = Dno.ToString("yyyy-MM-dd");
-                args.FormateValue = DateStr;
+                DateTime date = Convert.ToDateTime(args.FormateValue);
+                string dateText = date.ToString("yyyy-MM-dd");
+                args.FormateValue = dateText;
             }
             if (args.Header.ColType == SqlStorageType.SqlDecimal && !string.IsNullOrWhiteSpace(args.FormateValue))
             {
                 // decimal.Parse uses the current culture, so the cell text must parse under that
                 // culture.
-                decimal Dno = decimal.Parse(args.FormateValue);
+                decimal amount = decimal.Parse(args.FormateValue);
                 // "N" adds group separators and keeps two decimals, so 1234.5 shows as 1,234.50.
-                string DateStr = Dno.ToString("N");
-                args.FormateValue = DateStr;
+                string amountText = amount.ToString("N");
+                args.FormateValue = amountText;
             }
         }
 
