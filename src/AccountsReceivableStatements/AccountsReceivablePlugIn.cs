@@ -11,7 +11,7 @@ namespace Pilot.Report.Exploitation.AccountsReceivableStatements
     [Description("【报表表单插件】应收账款对账报表【简易版】插件"), HotUpdate]
     public class AccountsReceivablePlugIn : AbstractSysReportPlugIn        // 报表：分析维度+筛选条件
     {
-        #region 单元格表格格式化[未使用]
+        #region 单元格表格格式化
         /// <summary>
         /// The date and decimal handling matches the summary plug-in.
         /// </summary>
